@@ -1,0 +1,46 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// Signed values let the sign act as a playback direction, with Toggle at zero.
+	/// </summary>
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1
+	}
+
+	/// <summary>
+	/// Follows the same sign convention as Direction: -1 for reverse, 1 for forward.
+	/// </summary>
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1
+	}
+
+	public enum Trigger
+	{
+		OnClick,
+		OnHover,
+		OnPress,
+		OnHoverTrue,
+		OnHoverFalse,
+		OnPressTrue,
+		OnPressFalse,
+		OnActivate,
+		OnActivateTrue,
+		OnActivateFalse,
+		OnDoubleClick,
+		OnSelect,
+		OnSelectTrue,
+		OnSelectFalse
+	}
+}
