@@ -59,7 +59,7 @@ public class BushMover : MonoBehaviour
     // Update is called once per frame
     void Update ()
     {
-        if(GameController.rungameState != GameState.start && GameController.rungameState != GameState.endAnimation)
+        if(GameController.rungameState != GameState.setup && GameController.rungameState != GameState.endAnimation)
         {
             foreach (GameObject bush in bushes)
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Garralia.MazeGame.Insight;
 using Garralia.MazeGame.Maze;
 
 namespace Garralia.MazeGame.Game

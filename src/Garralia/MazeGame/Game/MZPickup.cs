@@ -1,5 +1,4 @@
 using UnityEngine;
-using Garralia.MazeGame.Insight;
 
 namespace Garralia.MazeGame.Game
 {

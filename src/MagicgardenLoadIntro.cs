@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class MagicgardenLoadIntro : MonoBehaviour {
+	public static bool dontShowIntro;
+}
