@@ -36,6 +36,8 @@ namespace UnityEngine
         internal static long NextOrder() { return ++counter; }
         internal static void Register(GameObject go) { objects.Add(go); }
         internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(g => g.inScene).ToList(); }
+        /// <summary>The scene's objects, active or not, oldest first.</summary>
+        public static GameObject[] SceneObjects() { return LiveObjects().ToArray(); }
 
         #region Host
         public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }

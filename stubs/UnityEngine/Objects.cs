@@ -31,7 +31,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.LiveObjects().SelectMany(g => g.components).OfType<T>().Concat(Engine.LiveObjects().OfType<T>()).ToArray();
+            return Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Concat(Engine.LiveObjects().OfType<T>()).ToArray();
         }
     }
 
