@@ -54,6 +54,7 @@ public class SaveToGallery : MonoBehaviour {
 		print(timestamp);
 
 		Debug.Log(System.IO.Path.Combine(Application.persistentDataPath, "ValteBex_"+timestamp.ToString()+".png"));
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(Application.persistentDataPath, "ValteBex_"+timestamp.ToString()+".png"), bytes);
 		
 		extraItems.SetActive(false);
 		previewUI.mainTexture = previewTexture;

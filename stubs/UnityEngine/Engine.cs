@@ -384,8 +384,9 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "minigames");
+        static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "minigames");
+        /// <summary>The folder exists once read, as Unity makes it.</summary>
+        public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }
         /// <summary>Takes effect at the end of the frame, as Unity's does.</summary>
         public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index)); }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
