@@ -60,10 +60,11 @@ public static class Host
                 case "send": return Send(w[1], w[2], w.Length > 3 ? Arg(w[3]) : null);
                 case "key": Input.SetAxis(w[1], Number(w[2])); Engine.Frame(); return "";
                 case "tilt": Input.acceleration = new Vector3(Number(w[1]), Number(w[2]), 0); Engine.Frame(); return "";
+                case "pinch": return Pinch(w[1], Number(w[2]), Number(w[3]));
                 case "swipe": Swipe(new Vector2(Number(w[1]), Number(w[2])), new Vector2(Number(w[3]), Number(w[4]))); return "";
                 case "wait": Engine.Run(Number(w[1])); return "";
                 case "show": return w.Length > 1 ? Show(w[1]) : Show();
-                default: return "unknown command " + w[0] + " (tap, drag, send, key, tilt, swipe, wait, show, quit)";
+                default: return "unknown command " + w[0] + " (tap, drag, pinch, send, key, tilt, swipe, wait, show, quit)";
             }
         }
         catch (IndexOutOfRangeException)
@@ -130,6 +131,29 @@ public static class Host
             Engine.Frame();
         }
         Finger(end, TouchPhase.Ended);
+        if (go) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        Lift();
+        Engine.Frame();
+        return "";
+    }
+
+    /// <summary>Two fingers on the object turn by the degrees and spread by the factor over a few frames, then lift.</summary>
+    public static string Pinch(string name, float degrees, float factor)
+    {
+        GameObject go = Find(name);
+        if (go == null) return "no object named " + name;
+        Vector2 at = ScreenPoint(go);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        for (int i = 0; i <= DragFrames; i++)
+        {
+            float t = (float)i / DragFrames;
+            Vector2 arm = Quaternion.Euler(0, 0, degrees * t) * Vector3.right * (50 * Mathf.Lerp(1, factor, t));
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+            Input.mousePosition = at - arm;
+            Input.SetTouches(new Touch { position = at - arm, phase = phase }, new Touch { fingerId = 1, position = at + arm, phase = phase });
+            Input.SetMouseButton(true);
+            Engine.Frame();
+        }
         if (go) go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         Lift();
         Engine.Frame();

@@ -20,6 +20,10 @@ public class GestureRotateScaleDrag : MonoBehaviour {
 	}
 
 	void Update(){
+		// A lifted finger ends the drag, so a sticker spawned by a tap stays where it appeared.
+		if(Input.touchCount == 0 && !Input.GetMouseButton(0)){
+			dragging = false;
+		}
 		if(!dragging){
 			return;
 		}
