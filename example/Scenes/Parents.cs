@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -22,5 +23,19 @@ public static partial class Scenes
             pb.parentManager = manager;
             pb.myNumber = button == left ? 0 : 1;
         }
+        UIImage("OpaqueImage", ui.transform, -300, 1);
+        UIImage("ClearImage", ui.transform, 0, 0);
+        UIImage("UnreadableImage", ui.transform, 300, 1).sprite.texture.isReadable = false;
+    }
+
+    /// <summary>A 200x200 UI image at the top of the screen that fades and slides (AlphaTween) and takes taps only where its sprite is opaque.</summary>
+    static Image UIImage(string name, Transform parent, float x, float alpha)
+    {
+        GameObject go = Obj(name, parent, x, 200);
+        Image image = go.AddComponent<AlphaMaskRayCast>().GetComponent<Image>();
+        ((RectTransform)go.transform).sizeDelta = new Vector2(200, 200);
+        image.sprite = Blank(name, 64, 64, alpha);
+        go.AddComponent<AlphaTween>();
+        return image;
     }
 }
