@@ -45,6 +45,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and pending call; time starts again at 0.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null)) DestroyNow(go);
             foreach (GameObject go in objects.ToList()) go.destroyed = true;
             objects.Clear(); awakeQueue.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
             log.Clear();
