@@ -189,7 +189,7 @@ public static class Host
         {
             sb.Append("  ").AppendLine(c.GetType().Name);
             Type t = c.GetType();
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
                 sb.Append("    ").Append(f.Name).Append(" = ").AppendLine(Describe(f.GetValue(c)));
             foreach (PropertyInfo p in t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.DeclaringType != typeof(Component) && p.DeclaringType != typeof(UnityEngine.Object) && p.GetIndexParameters().Length == 0))
             {

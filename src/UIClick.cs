@@ -1,7 +1,10 @@
+using UnityEngine;
+
 /// <summary>
-/// Set while a UI element is pressed, so game input can ignore that touch.
+/// Set while a UI element is pressed, so game input can ignore that touch. On a button it sets
+/// and clears the flag from NGUI's OnPress.
 /// </summary>
-public class UIClick {
+public class UIClick : MonoBehaviour {
 	public static bool clicked;
 
 	public static void click(){
@@ -10,5 +13,9 @@ public class UIClick {
 
 	public static void unclick(){
 		clicked = false;
+	}
+
+	void OnPress(bool pressed){
+		if(pressed) click(); else unclick();
 	}
 }
