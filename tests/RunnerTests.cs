@@ -5,10 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The runner scene. GameController's statics and the selection handlers outlive a scene, and only
-/// OnDestroy puts them back, so each test ends by destroying the scene as a scene change does.
+/// The runner scene. GameController's statics outlive a scene and only OnDestroy puts them back;
+/// Game.Start unloads the previous scene, so each test starts clean.
 /// </summary>
-public class RunnerTests : IDisposable
+public class RunnerTests
 {
     GameController controller;
 
@@ -16,12 +16,6 @@ public class RunnerTests : IDisposable
     {
         Game.Start("runner");
         controller = Game.Get<GameController>("GameController");
-    }
-
-    public void Dispose()
-    {
-        foreach (GameObject go in Engine.SceneObjects().Where(g => g.transform.parent == null)) UnityEngine.Object.Destroy(go);
-        Engine.Frame();
     }
 
     static void Choose(int level, int player)
