@@ -73,6 +73,8 @@ public static partial class Scenes
         GameObject maze = Obj("Maze");
         MZMazeGenerator generator = maze.AddComponent<MZMazeGenerator>();
         generator.tilePrefabs = TilePrefabs();
+        // MZAlgLine carves kind 1 only: on a generated line every tile is a spawn point.
+        if (generated) generator.tilePrefabs[0] = generator.tilePrefabs[2];
         generator.width = 7;
         generator.height = 7;
         maze.AddComponent<MZAlgLine>().linelengthEditor = 10;
