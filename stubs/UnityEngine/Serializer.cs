@@ -73,7 +73,7 @@ namespace UnityEngine
                 if (current != null && IsSerializableClass(current.GetType())) FillDefaults(current, depth + 1);
                 if (current != null || f.IsInitOnly) continue;
                 Type t = f.FieldType;
-                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), new int[t.GetArrayRank()]));
                 else if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
                 else if (IsSerializableClass(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
