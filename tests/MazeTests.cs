@@ -66,7 +66,7 @@ public class MazeTests
         Assert.Null(Game.Get<MZMazeLoader>("Maze"));
         MZTile[] tiles = Game.Find("Maze").GetComponentsInChildren<MZTile>();
         Assert.Equal(Game.Get<MZAlgLine>("Maze").maze.Cast<int>().Count(c => c == 1), tiles.Length);
-        Assert.All(tiles, t => Assert.Equal("FloorTile", t.tileName));
+        Assert.All(tiles, t => Assert.Equal("SpawnTile", t.tileName));
         Assert.Equal(60f, Clock().timeInSeconds);
     }
 
