@@ -42,9 +42,10 @@ namespace UnityEngine
         #region Host
         public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
-        /// <summary>Forgets every object, scene and pending call; time starts again at 0.</summary>
+        /// <summary>Unloads the scene (OnDestroy runs), forgets every object, scene and pending call; time starts again at 0.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null)) DestroyNow(go);
             foreach (GameObject go in objects.ToList()) go.destroyed = true;
             objects.Clear(); awakeQueue.Clear(); destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); scenes.Clear();
             log.Clear();
