@@ -226,9 +226,17 @@ namespace UnityEngine
             if (m == null) return false;
             ParameterInfo[] ps = m.GetParameters();
             object[] args = ps.Length == 0 ? new object[0] : new[] { Convert(arg, ps[0].ParameterType) };
-            object result = m.Invoke(mb, args);
+            object result;
+            try { result = m.Invoke(mb, args); }
+            catch (TargetInvocationException e) { LogException(e.InnerException); return true; }
             if (result is IEnumerator && mb) StartCoroutine(mb, (IEnumerator)result);
             return true;
+        }
+
+        /// <summary>As in Unity, a script's exception is logged and the frame goes on.</summary>
+        static void LogException(Exception e)
+        {
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace.Split('\n')[0].Trim());
         }
 
         static object Convert(object arg, Type type)
@@ -261,7 +269,10 @@ namespace UnityEngine
         static void Advance(Coroutine c)
         {
             c.waiting = null;
-            if (!c.owner || !c.owner.gameObject.activeInHierarchy || !c.routine.MoveNext()) { c.done = true; return; }
+            bool more = false;
+            try { more = c.owner && c.owner.gameObject.activeInHierarchy && c.routine.MoveNext(); }
+            catch (Exception e) { LogException(e); }
+            if (!more) { c.done = true; return; }
             object y = c.routine.Current;
             if (y is WaitForSeconds) c.waiting = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is IEnumerator) c.waiting = StartCoroutine(c.owner, (IEnumerator)y);
