@@ -384,18 +384,13 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1;
     }
-
-    public enum RuntimePlatform { LinuxPlayer }
 
     public static class Application
     {
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "minigames");
         /// <summary>The folder exists once read, as Unity makes it.</summary>
         public static string persistentDataPath { get { Directory.CreateDirectory(dataPath); return dataPath; } set { dataPath = value; } }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -46,10 +45,8 @@ namespace UnityEngine
     /// <summary>Orthographic projection along the camera's forward axis, inside its viewport rect.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
 
         public static Camera main
         {
@@ -99,25 +96,21 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 }
 
 namespace UnityEngine.Events
 {
+    /// <summary>Nothing in it is called; the scripts only import the namespace.</summary>
     public class UnityEvent
     {
-        readonly List<System.Action> listeners = new List<System.Action>();
-        public void AddListener(System.Action call) { listeners.Add(call); }
-        public void Invoke() { foreach (System.Action a in listeners.ToList()) a(); }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
+    /// <summary>Nothing in it is called; the scripts only import the namespace.</summary>
     public static class SceneManager
     {
-        public static void LoadScene(int index) { Application.LoadLevel(index); }
-        public static void LoadScene(string name) { Application.LoadLevel(name); }
     }
 }

@@ -37,7 +37,6 @@ namespace UnityEngine
             return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         }
         public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return pixels.ToArray(); }
         public void SetPixels(Color[] c) { pixels = c.ToArray(); }
         /// <summary>The stand-in's screen is blank, so what is read is black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -158,7 +157,6 @@ namespace UnityEngine
         public Vector3[] positions = new Vector3[2];
         public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public void SetVertexCount(int count) { positionCount = count; }
     }
 
     public class TrailRenderer : Renderer
@@ -176,10 +174,6 @@ namespace UnityEngine
         public float emissionRate = 10;
         public bool enableEmission = true;
         public float startSize = 1;
-        public Color startColor = Color.white;
-        public bool isPlaying { get; private set; } = true;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Mesh : Object
@@ -227,17 +221,14 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool loop;
-        public bool playOnAwake;
         /// <summary>What PlayOneShot played last (the stand-in's record, for a host to show).</summary>
         public AudioClip lastOneShot;
         float endTime = -1;
-        float pausedLeft = -1;
 
         public bool isPlaying { get { return clip != null && (loop ? endTime >= 0 : Time.time < endTime); } }
-        public void Play() { endTime = clip == null ? -1 : Time.time + clip.length; pausedLeft = -1; }
-        public void Stop() { endTime = -1; pausedLeft = -1; }
-        public void Pause() { if (isPlaying) pausedLeft = endTime - Time.time; endTime = -1; }
-        public void UnPause() { if (pausedLeft >= 0) endTime = Time.time + pausedLeft; pausedLeft = -1; }
+        public void Play() { endTime = clip == null ? -1 : Time.time + clip.length; }
+        public void Stop() { endTime = -1; }
+        public void Pause() { endTime = -1; }
         public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { lastOneShot = oneShot; }
     }
@@ -290,14 +281,10 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { string v; return Values.TryGetValue(key, out v) ? int.Parse(v) : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { string v; return Values.TryGetValue(key, out v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {

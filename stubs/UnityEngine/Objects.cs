@@ -125,7 +125,6 @@ namespace UnityEngine
                 if (mb != null && mb.awoken && gameObject.activeInHierarchy) Engine.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -152,9 +151,7 @@ namespace UnityEngine
         public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, at = Time.time + time, order = Engine.NextOrder() }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == (object)this); }
         public void CancelInvoke(string method) { Engine.invokes.RemoveAll(p => p.owner == (object)this && p.method == method); }
-        public bool IsInvoking(string method) { return Engine.invokes.Any(p => p.owner == (object)this && p.method == method); }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == (object)this)) c.done = true; }
         public static void print(object message) { Debug.Log(message); }
     }
 

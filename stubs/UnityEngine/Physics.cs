@@ -59,30 +59,15 @@ namespace UnityEngine
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1;
         public float drag;
         public bool isKinematic;
-        public bool useGravity = true;
         public RigidbodyConstraints constraints;
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            float step = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * step; break;
-                case ForceMode.Acceleration: velocity += force * step; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
 
         internal void Step(float dt)
         {
