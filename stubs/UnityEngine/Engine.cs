@@ -192,7 +192,9 @@ namespace UnityEngine
             if (!go.inScene || loading) return;
             foreach (Transform t in go.transform.SelfAndDescendants())
             {
-                if (!t.gameObject.activeSelf) continue;
+                bool reached = true;
+                for (Transform up = t; up != go.transform; up = up.parent) reached &= up.gameObject.activeSelf;
+                if (!reached) continue;
                 foreach (MonoBehaviour mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (active && !mb.awoken) Awake(mb);
