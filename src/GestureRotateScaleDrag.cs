@@ -24,6 +24,10 @@ public class GestureRotateScaleDrag : MonoBehaviour {
 		if(Input.touchCount == 0 && !Input.GetMouseButton(0)){
 			dragging = false;
 		}
+		// Cleared whenever two fingers are not down, so the next pinch measures from its own start.
+		if(Input.touchCount != 2){
+			twoFingers = false;
+		}
 		if(!dragging){
 			return;
 		}
@@ -42,7 +46,6 @@ public class GestureRotateScaleDrag : MonoBehaviour {
 			transform.localScale = startScale * (between.magnitude / startDistance);
 			return;
 		}
-		twoFingers = false;
 		Vector3 position = uiCamera.ScreenToWorldPoint(Input.mousePosition);
 		position.z = transform.position.z;
 		transform.position = position;

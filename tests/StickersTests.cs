@@ -96,6 +96,10 @@ public class StickersTests
         Assert.Equal(90f, sticker.transform.localEulerAngles.z, 2);
         Assert.Equal(200f, sticker.transform.localScale.x, 2);
         Near(Game.Find("TrashCan").transform.position, sticker.transform.position);
+        // A second pinch turns and scales from where the first left it.
+        Host.Pinch("Sticker(Clone)", -45, 0.5f);
+        Assert.Equal(45f, sticker.transform.localEulerAngles.z, 2);
+        Assert.Equal(100f, sticker.transform.localScale.x, 2);
     }
 
     [Fact]
