@@ -34,8 +34,12 @@ public static class Host
         Engine.Frame();
     }
 
+    /// <summary>The first object of that name in scene order; NAME#N is the Nth, as in Sticker(Clone)#2.</summary>
     public static GameObject Find(string name)
     {
+        int hash = name.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+            return Engine.SceneObjects().Where(g => g.name == name.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
         return Engine.SceneObjects().FirstOrDefault(g => g.name == name);
     }
 
@@ -103,6 +107,8 @@ public static class Host
         GameObject go = Find(name);
         if (go == null) return "no object named " + name;
         Vector2 point = at ?? ScreenPoint(go);
+        Collider[] colliders = go.GetComponents<Collider>();
+        if (colliders.Length > 0 && colliders.All(c => !c.enabled)) { Engine.Frame(); return "the tap on " + name + " hit nothing: its colliders are switched off"; }
         foreach (ICanvasRaycastFilter filter in go.GetComponents<ICanvasRaycastFilter>())
             if (!filter.IsRaycastLocationValid(point, null)) { Engine.Frame(); return "the tap on " + name + " was refused by its raycast filter"; }
         Finger(point, TouchPhase.Began);

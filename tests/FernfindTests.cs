@@ -70,6 +70,11 @@ public class FernfindTests
         Assert.True(Vector3.Distance(point.transform.position, particle.transform.position) < 0.1f);
         Assert.Equal((Color)new Color32(255, 220, 40, 255), particle.GetComponent<Renderer>().material.GetColor("_EmisColor"));
         Assert.Equal(1, Round(c));
+        // The emptied point's collider is off, so a tap on it hits nothing and is neither counted nor redrawn.
+        int drawn = Engine.log.Count(l => l.EndsWith("] chalk"));
+        Assert.Contains("switched off", Host.Tap(point.name));
+        Assert.Equal(1, Round(c));
+        Assert.Equal(drawn, Engine.log.Count(l => l.EndsWith("] chalk")));
 
         Game.Wait(2.1f);
         Assert.Equal("1/5", Game.Get<UILabel>("ScoreLabel").text);
