@@ -160,6 +160,7 @@ namespace UnityEngine
             }
             if (fill) Serializer.FillDefaults(c);
             go.components.Add(c);
+            if (c is PolygonCollider2D) ((PolygonCollider2D)c).Trace();
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null) QueueAwake(mb);
             return c;

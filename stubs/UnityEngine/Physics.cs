@@ -43,12 +43,16 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Takes the bounds of its SpriteRenderer's sprite (no outline is traced).</summary>
+    /// <summary>Takes the bounds of the sprite its SpriteRenderer shows when it is added (no outline is traced).</summary>
     public class PolygonCollider2D : Collider
     {
+        Bounds? shape;
+
+        internal void Trace() { SpriteRenderer sr = GetComponent<SpriteRenderer>(); if (sr && sr.sprite != null) shape = sr.sprite.bounds; }
+
         public override Bounds bounds
         {
-            get { SpriteRenderer sr = GetComponent<SpriteRenderer>(); return sr ? sr.bounds : base.bounds; }
+            get { return shape.HasValue ? Transformed(transform, shape.Value.center, shape.Value.size) : base.bounds; }
         }
     }
 
