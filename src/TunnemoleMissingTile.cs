@@ -7,7 +7,6 @@ using UnityEngine;
 public class TunnemoleMissingTile : MonoBehaviour
 {
     public GameObject highlight;
-    public bool activated;
 
     public MZTile.WallType wallType
     {
@@ -19,8 +18,6 @@ public class TunnemoleMissingTile : MonoBehaviour
     /// </summary>
     public void Activate()
     {
-        activated = true;
-        if (highlight != null)
-            highlight.SetActive(true);
+        highlight.SetActive(true);
     }
 }

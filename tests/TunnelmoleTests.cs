@@ -72,7 +72,7 @@ public class TunnelmoleTests
 
         Assert.True(Until(Angry));
         TunnemoleMissingTile gap = Maze().tileData[0].script;
-        Assert.True(gap.activated);
+        Assert.True(gap.highlight.activeSelf);
         Assert.Equal(1f, Vector3.Distance(mole.localPosition, gap.transform.localPosition), 3);
         Assert.Equal(Game.Find("Mole").GetComponent<TunnelmoleWalk>().hitHeadSFX, Game.Get<AudioSource>("Mole").lastOneShot);
 

@@ -51,7 +51,8 @@ public static partial class Scenes
         spawnRocks.safezone = safezone;
         spawnRocks.rockPrefab = Engine.Prefab("Rock", go => go.AddComponent<SpriteRenderer>().sprite = Blank("rock"));
         spawnRocks.numberOfRocks = 5;
-        SpriteObj("Swing", null, 6, 3.5f).gameObject.AddComponent<TunnelMoleSwing>();
+        // The swing moves within 0.2 of local 0, so it hangs under a parent at its place.
+        SpriteObj("Swing", Obj("SwingAnchor", null, 6, 3.5f).transform).gameObject.AddComponent<TunnelMoleSwing>();
         SpriteObj("Bugs", null, -7, -3.5f).gameObject.AddComponent<TunnelmoleSpawnBugs>();
 
         GameObject mazeParent = Obj("MazeParent");
@@ -107,10 +108,14 @@ public static partial class Scenes
         GameObject tunnel = TilePrefab("TunnelTile", quad, indices);
         GameObject gap = TilePrefab("GapTile", quad, indices);
         gap.tag = "missing";
-        gap.AddComponent<TunnemoleMissingTile>();
+        GameObject highlight = SpriteObj("Highlight", gap.transform).gameObject;
+        highlight.SetActive(false);
+        gap.AddComponent<TunnemoleMissingTile>().highlight = highlight;
         GameObject piece = TilePrefab("DragTile", quad, indices);
         piece.GetComponent<MZTile>().wall = true;
         piece.GetComponent<MZTile>().tileName = "TunnelTile";
+        // Parented under the maze keeping this world rotation, the maze's own, so it lies as the tiles do.
+        piece.transform.rotation = Quaternion.Euler(-90, 0, 0);
         piece.AddComponent<TunnelmoleDragTile>();
         piece.AddComponent<TunnelmolePieceName>();
 
