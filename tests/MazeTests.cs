@@ -54,7 +54,7 @@ public class MazeTests
         Assert.NotNull(Game.Get<MZSpawnPoint>("Tile_0_2"));
         Assert.True(Clock().timeInSeconds == 30 && Clock().update.type == MZTimeController.Timer.UpdateType.EveryNSeconds);
         MZPickupController.SetRatingData rating = Game.Get<MZPickupController>("Pickups").setRatingData;
-        Assert.True(rating.type == PickupRating.SetEvenly && rating.ratingRank == 0);
+        Assert.True(rating.type == PickupRating.SetEvenly && rating.ratingRank == 1);
         MZGoal wrong = Game.Get<MZGoal>("Tile_6_2");
         Assert.False(wrong.correctGoal || wrong.endGameOnTrigger);
         Assert.True(Game.Get<MZGoal>("Tile_0_0").correctGoal);
@@ -109,7 +109,8 @@ public class MazeTests
         MZScoreManager score = MZScoreManager.instance;
         GameObject coin = Game.Find("Tile_1_2").transform.GetChild(0).gameObject;
         Roll("Vertical", -1, () => score.currentScore > 0);
-        Assert.True(score.currentScore == 10 && score.currentRating == 1);
+        // The share rating (rank 1) stands: the score thresholds no longer apply.
+        Assert.True(score.currentScore == 10 && score.currentRating == 1 && score.currentRatingRank == 1);
         MZPickupController pickups = Game.Get<MZPickupController>("Pickups");
         Assert.True(pickups.totalPickedUp == 1 && pickups.totalPickups == 4);
         Assert.Equal(coin.transform.position, At("Sparkle(Clone)"));
@@ -197,7 +198,10 @@ public class MazeTests
         Assert.Equal("timecontroller", timer.Serialize(out outDict));
         Assert.Equal(Normal(saved["timecontroller"]), Normal(outDict));
         Assert.False(D(D(outDict["score"])["addScoreData"]).ContainsKey("amount"));
-        Assert.Equal("pickupctrl", Game.Get<MZPickupController>("Pickups").Serialize(out outDict));
+        // The saved evenly rating (its save flag on) replaces the scene's maximum 4 and is written back.
+        MZPickupController pickups = Game.Get<MZPickupController>("Pickups");
+        Assert.Equal(3, pickups.setRatingData.setEvenlyData.maximumRating);
+        Assert.Equal("pickupctrl", pickups.Serialize(out outDict));
         Assert.Equal(Normal(saved["pickupctrl"]), Normal(outDict));
         foreach (Dictionary<string, object> entry in ((List<object>)saved["objects"]).Select(D))
         {
@@ -210,6 +214,9 @@ public class MazeTests
         timer.timer.saveTimeInSeconds = false;
         timer.Serialize(out outDict);
         Assert.False(D(outDict["timer"]).ContainsKey("timeInSeconds"));
+        pickups.setRatingData.setEvenlyData.save = false;
+        pickups.Serialize(out outDict);
+        Assert.False(D(D(outDict["setRatingData"])["setEvenlyData"]).ContainsKey("maximumRating"));
     }
 
     [Fact]

@@ -16,8 +16,8 @@ namespace Garralia.MazeGame.Serialization
 #region Serialize
         /// <summary>
         /// For each path, e.g. "timer.update", writes the plain fields (numbers, bools, strings,
-        /// enums by name, arrays of those) of the object at that path to result["timer"]["update"].
-        /// Nested objects are written only when their own path is listed.
+        /// enums by name, arrays of those) of the object at that path to result["timer"]["update"],
+        /// and its nested [Serializable] plain objects into nested dictionaries the same way.
         /// </summary>
         public static Dictionary<string, object> Serialize(object root, params string[] paths)
         {
@@ -37,25 +37,36 @@ namespace Garralia.MazeGame.Serialization
                     dict = (Dictionary<string, object>)dict[name];
                 }
 
-                foreach (FieldInfo field in obj.GetType().GetFields(Flags))
-                {
-                    if (!IsPlain(field.FieldType))
-                    {
-                        continue;
-                    }
-
-                    var condition = field.GetCustomAttribute<MZSerializeFieldIfTrueAttribute>();
-                    if (condition != null && !(bool)GetValue(root, condition.path))
-                    {
-                        continue;
-                    }
-
-                    object value = field.GetValue(obj);
-                    dict[field.Name] = field.FieldType.IsEnum ? value.ToString() : value;
-                }
+                Write(root, obj, dict);
             }
 
             return result;
+        }
+
+        private static void Write(object root, object obj, Dictionary<string, object> dict)
+        {
+            foreach (FieldInfo field in obj.GetType().GetFields(Flags))
+            {
+                var condition = field.GetCustomAttribute<MZSerializeFieldIfTrueAttribute>();
+                if (condition != null && !(bool)GetValue(root, condition.path))
+                {
+                    continue;
+                }
+
+                object value = field.GetValue(obj);
+                if (IsPlain(field.FieldType))
+                {
+                    dict[field.Name] = field.FieldType.IsEnum ? value.ToString() : value;
+                }
+                else if (value != null && IsPlainObject(field.FieldType))
+                {
+                    if (!dict.ContainsKey(field.Name))
+                    {
+                        dict[field.Name] = new Dictionary<string, object>();
+                    }
+                    Write(root, value, (Dictionary<string, object>)dict[field.Name]);
+                }
+            }
         }
 
         private static object GetValue(object root, string path)
@@ -75,6 +86,12 @@ namespace Garralia.MazeGame.Serialization
                 return IsPlain(type.GetElementType());
             }
             return type.IsPrimitive || type.IsEnum || type == typeof(string);
+        }
+
+        private static bool IsPlainObject(Type type)
+        {
+            return type.IsClass && !type.IsGenericType && type.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(UnityEngine.Object).IsAssignableFrom(type);
         }
 #endregion
 
