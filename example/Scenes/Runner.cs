@@ -83,8 +83,8 @@ public static partial class Scenes
 
     /// <summary>
     /// A row of bushes from the horizon (far, z 34) out past the screen's edge (side -1 left, 1
-    /// right). PreSpawnForest runs the newest bush 650 frames at gameSpeed 0.75 (about 30 units)
-    /// from the second waypoint, so the line is 35 units long.
+    /// right). At gameSpeed 0.75 PreSpawnForest runs the waypoint-1 bush 500 frames (about 23
+    /// units) and the waypoint-0 bush 150 frames (about 7 units), so the line is 35 units long.
     /// </summary>
     static BushMover BushSide(string name, int side, bool flip)
     {

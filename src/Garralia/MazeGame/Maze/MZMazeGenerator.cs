@@ -18,7 +18,6 @@ namespace Garralia.MazeGame.Maze
         public GameObject[] tilePrefabs;
         public int width = 10;
         public int height = 10;
-        public int seed;
 
         /// <summary>
         /// The built tiles, indexed [x, y] like the maze; null where a cell is 0.
@@ -31,7 +30,7 @@ namespace Garralia.MazeGame.Maze
         {
             if (GetComponent<MZMazeLoader>() == null)
             {
-                Build(GetComponent<MZAlg>().Run(width, height, new System.Random(seed)));
+                Build(GetComponent<MZAlg>().Run(width, height, new System.Random()));
             }
         }
 
