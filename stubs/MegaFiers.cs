@@ -22,5 +22,4 @@ public class MegaModifyObject : MegaModifiers
 
 public class MegaBox3
 {
-    public Vector3 min, max;
 }

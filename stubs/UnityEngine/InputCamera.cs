@@ -31,7 +31,6 @@ namespace UnityEngine
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
         public static int touchCount { get { return touchList.Length; } }
-        public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
     }

@@ -119,11 +119,9 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Texture mainTexture;
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string property, Color value) { colors[property] = value; }
         public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
-        internal Material Copy() { Material m = new Material { name = name + " (Instance)", mainTexture = mainTexture }; foreach (var kv in colors) m.colors[kv.Key] = kv.Value; return m; }
+        internal Material Copy() { Material m = new Material { name = name + " (Instance)" }; foreach (var kv in colors) m.colors[kv.Key] = kv.Value; return m; }
     }
 
     public class Renderer : Component
@@ -144,8 +142,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX, flipY;
         public override Bounds bounds
         {
             get { if (sprite == null) return base.bounds; Bounds b = sprite.bounds; return Collider.Transformed(transform, b.center, b.size); }
@@ -155,14 +151,11 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
-        public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5;
-        public void Clear() { }
     }
 
     public class MeshRenderer : Renderer { }
@@ -285,7 +278,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

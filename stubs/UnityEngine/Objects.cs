@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Concat(Engine.LiveObjects().OfType<T>()).ToArray();
@@ -76,7 +75,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
@@ -88,7 +86,6 @@ namespace UnityEngine
         public void SendMessage(string method, SendMessageOptions options) { Engine.Send(this, method, null, false, options); }
         public void SendMessage(string method, object value, SendMessageOptions options) { Engine.Send(this, method, value, true, options); }
 
-        public static GameObject Find(string name) { return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
@@ -102,9 +99,7 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string method) { gameObject.SendMessage(method); }
         public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
@@ -150,7 +145,6 @@ namespace UnityEngine
 
         public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, at = Time.time + time, order = Engine.NextOrder() }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == (object)this); }
-        public void CancelInvoke(string method) { Engine.invokes.RemoveAll(p => p.owner == (object)this && p.method == method); }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public static void print(object message) { Debug.Log(message); }
     }
@@ -171,7 +165,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
         internal IEnumerable<Transform> SelfAndDescendants() { yield return this; foreach (Transform c in children.ToList()) foreach (Transform d in c.SelfAndDescendants()) yield return d; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -223,7 +216,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public void Translate(Vector3 v) { position += rotation * v; }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
     }
 
     /// <summary>A UI transform: anchoredPosition is the local x, y; rect is sizeDelta around the pivot.</summary>
@@ -243,13 +235,9 @@ namespace UnityEngine
         public RequireComponent(Type type, Type type2) { types = new[] { type, type2 }; }
     }
     public sealed class ExecuteInEditMode : Attribute { }
-    public sealed class DisallowMultipleComponent : Attribute { }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
     public sealed class HideInInspector : Attribute { }
     public sealed class SerializeField : Attribute { }
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 }

@@ -89,8 +89,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics

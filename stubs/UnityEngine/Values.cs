@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
         public float this[int i]
         {
             get { return i == 0 ? x : i == 1 ? y : z; }
@@ -44,7 +43,6 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
         public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -143,7 +141,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Asin(float f) { return (float)Math.Asin(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Abs(float f) { return Math.Abs(f); }
@@ -172,7 +169,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
@@ -192,11 +188,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
-        public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
-        public Vector2 size { get { return new Vector2(width, height); } }
-        public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
         public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
         public static bool operator !=(Rect a, Rect b) { return !(a == b); }
         public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
@@ -214,7 +205,6 @@ namespace UnityEngine
         public void Encapsulate(Vector3 p) { Vector3 lo = Vector3.Min(min, p), hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
         public bool Intersects(Bounds b) { return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z; }
         public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
-        public bool Contains(Vector3 p) { return ClosestPoint(p) == p; }
         public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
     }
 
