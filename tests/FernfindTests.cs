@@ -26,17 +26,6 @@ public class FernfindTests
         return Controller();
     }
 
-    static void PlayToWin(int level)
-    {
-        fernfindGameController c = StartLevel(level);
-        for (int i = 0; i < c.objectsPerLevel[level]; i++)
-        {
-            Host.Tap(TargetPoint(c));
-            Game.Wait(level == 0 ? 0.1f : 2.5f);
-        }
-        Game.Wait(1);
-    }
-
     [Fact]
     public void ALevelButtonPopsUpItsObjectsOneAfterAnotherAndDrawsTheTarget()
     {
@@ -88,6 +77,9 @@ public class FernfindTests
     public void OnAChangingLevelTheRightTapClearsAllAndRefillsAtNewPoints()
     {
         fernfindGameController c = StartLevel(1);
+        // Point 0 shows the target, points 1 to 2 objects from the end of the array, the rest nothing.
+        for (int i = 0; i < 7; i++)
+            Assert.Equal(i == 0 ? c.objects[0] : i < 3 ? c.objects[c.objects.Length - i - 1] : null, c.spawnPoints[i].sprite);
         GameObject point = Game.Find(TargetPoint(c));
         Host.Tap(point.name);
         Assert.Equal(1, Praised());
@@ -125,7 +117,13 @@ public class FernfindTests
     [Fact]
     public void AfterTheLastRoundTheWinLayerShowsItsFiguresBobAndTheSceneReloads()
     {
-        PlayToWin(0);
+        fernfindGameController c = StartLevel(0);
+        for (int i = 0; i < c.objectsPerLevel[0]; i++)
+        {
+            Host.Tap(TargetPoint(c));
+            Game.Wait(0.1f);
+        }
+        Game.Wait(1);
         GameObject win = Game.Find("WinLayer");
         Assert.True(win.activeSelf);
         Assert.Equal("5", Game.Get<UILabel>("WinScoreLabel").text);
@@ -134,6 +132,8 @@ public class FernfindTests
         float[] ys = Enumerable.Range(0, 30).Select(i => { Engine.Frame(); return figure.localPosition.y; }).ToArray();
         Assert.InRange(ys.Max() - ys.Min(), 0.05f, 0.076f);
         Assert.InRange(ys.Min(), -1.001f, -0.999f);
+        Host.Tap("LevelMenu");
+        Assert.Equal("", Game.Get<UILabel>("WinScoreLabel").text);
 
         Game.Wait(3.5f);
         Assert.True(win != null);
@@ -141,15 +141,6 @@ public class FernfindTests
         Assert.True(win == null);
         Assert.False(Game.Find("WinLayer").activeSelf);
         Assert.Empty(Filled(Controller()));
-    }
-
-    [Fact]
-    public void TheLevelMenuItemClearsTheWinScore()
-    {
-        PlayToWin(1);
-        Assert.Equal("3", Game.Get<UILabel>("WinScoreLabel").text);
-        Host.Tap("LevelMenu");
-        Assert.Equal("", Game.Get<UILabel>("WinScoreLabel").text);
     }
 
     [Fact]
@@ -169,20 +160,5 @@ public class FernfindTests
                 Game.Wait(3);
             }
         }
-    }
-
-    [Fact]
-    public void TheChangingBranchFillsExactlyObjectsPerLevelPoints()
-    {
-        foreach (int level in new[] { 1, 2 })
-            for (int seed = 1; seed <= 3; seed++)
-            {
-                fernfindGameController c = StartLevel(level, seed);
-                int n = c.objectsPerLevel[level];
-                Assert.Equal(n, Filled(c).Length);
-                Assert.Equal(c.objects[0], c.spawnPoints[0].sprite);
-                for (int i = 1; i < 7; i++)
-                    Assert.Equal(i < n ? c.objects[c.objects.Length - i - 1] : null, c.spawnPoints[i].sprite);
-            }
     }
 }

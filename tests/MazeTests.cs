@@ -52,6 +52,10 @@ public class MazeTests
         Assert.Equal(new Vector3(-2, 0, 3), maze.position);
         Assert.Equal(new Vector3(0, 0, 3), At("Tile_0_2"));
         Assert.NotNull(Game.Get<MZSpawnPoint>("Tile_0_2"));
+        // The saved size (7 by 5, 25 tiles) replaces the scene's 7 by 7; kind n builds tilePrefabs[n - 1].
+        Assert.Equal(new[] { 7, 5 }, new[] { 0, 1 }.Select(Game.Get<MZMazeGenerator>("Maze").tiles.GetLength));
+        Assert.Equal(25, maze.childCount);
+        Assert.Equal("CoinTile SpawnTile CheckpointTile GoalTile FlowerTile", string.Join(" ", new[] { "1_2", "0_2", "5_2", "0_0", "6_0" }.Select(t => Game.Get<MZTile>("Tile_" + t).tileName)));
         Assert.True(Clock().timeInSeconds == 30 && Clock().update.type == MZTimeController.Timer.UpdateType.EveryNSeconds);
         MZPickupController.SetRatingData rating = Game.Get<MZPickupController>("Pickups").setRatingData;
         Assert.True(rating.type == PickupRating.SetEvenly && rating.ratingRank == 1);

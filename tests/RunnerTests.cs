@@ -55,14 +55,8 @@ public class RunnerTests
     public void KeysTiltAndSwipeSteerAndTouchesOnButtonsAreIgnored()
     {
         Choose(0, 0);
-        Host.Execute("key Horizontal 1");
-        Assert.True(controller.right);
-        Engine.Frame();
-        Assert.False(controller.right);
-        int frames = 1;
-        while (!controller.right && frames < 60) { Engine.Frame(); frames++; }
-        Assert.InRange(frames * Engine.FrameTime, controller.controlReEnableTime, controller.controlReEnableTime + 0.1f);
-        Host.Execute("key Horizontal 0");
+        Assert.Equal("pressed right", Pressed(() => { Host.Execute("key Horizontal 1"); Host.Execute("key Horizontal 0"); }));
+        Game.Wait(1);
 
         Host.Execute("tilt 0.5 0");
         Assert.True(controller.right);

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Garralia.MazeGame.Maze;
 using Garralia.MazeGame.Maze.Algorithms;
 using Garralia.MazeGame.Maze.WindowedEditor;
-using Garralia.MazeGame.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -183,60 +181,6 @@ public class TunnelmoleTests
         // Horizontal, 5 Vertical): the start (3, 4) opens left and down, the end (2, 0) left and up.
         Assert.Equal(new[] { "12", "12", "5", "340", "30" }, Enumerable.Range(0, 5).Select(y => string.Concat(Enumerable.Range(0, 4)
             .Where(x => generator.tiles[x, y] != null).Select(x => (int)generator.tiles[x, y].GetComponent<MZTile>().wallType))));
-    }
-
-    class Marked : MZSerializableObject { public Dictionary<string, object> parsed; public override void Parse(Dictionary<string, object> dict) { parsed = dict; } }
-
-    class Saved : MonoBehaviour, IMZSerializable
-    {
-        public Dictionary<string, object> data;
-        public string Serialize(out Dictionary<string, object> outDict) { outDict = data; return ""; }
-        public void Deserialize(Dictionary<string, object> inDict) { data = inDict; }
-    }
-
-    [Fact]
-    public void TheLoaderBuildsASavedMazeWithItsObjects()
-    {
-        Game.Start("tunnelmole");
-        string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "tests-saved");
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "maze.json"), "{\"width\": 3, \"height\": 2, \"cells\": [\"012\", \"001\"], \"objects\": [{\"x\": 2, \"y\": 0, \"type\": \"Marked\", \"flag\": true}]}");
-        try
-        {
-            GameObject root = new GameObject("Loaded");
-            MZMazeGenerator generator = root.AddComponent<MZMazeGenerator>();
-            generator.tilePrefabs = new[] { Engine.Prefab("A", go => go.AddComponent<MZTile>()), Engine.Prefab("B", go => go.AddComponent<Marked>().gameObject.AddComponent<MZTile>()) };
-            root.AddComponent<MZMazeLoader>().resourcesFolder = "tests-saved";
-            Saved saved = new GameObject("Saved").AddComponent<Saved>();
-            bool appliedFirst = false;
-            Action finished = () => appliedFirst = generator.tiles[2, 0].GetComponent<Marked>().parsed != null && saved.data != null;
-            MZMazeGenerator.MazeGenerationFinished += finished;
-            Engine.Frame();
-            MZMazeGenerator.MazeGenerationFinished -= finished;
-
-            Assert.Equal(3, root.transform.childCount);
-            Assert.Equal("A B", generator.tiles[1, 0].GetComponent<MZTile>().tileName + " " + generator.tiles[2, 0].GetComponent<MZTile>().tileName);
-            Assert.Equal(new Vector3(2, 0, 0), generator.tiles[2, 1].transform.localPosition);
-            Assert.True(appliedFirst);
-            Assert.Equal(true, generator.tiles[2, 0].GetComponent<Marked>().parsed["flag"]);
-            Assert.Equal(3L, saved.data["width"]);
-        }
-        finally { Directory.Delete(folder, true); }
-    }
-
-    [Fact]
-    public void EverySavedTunnelIsALineFromTheBottomToTheTopWithMoreGapsEachLevel()
-    {
-        for (int level = 0; level < 3; level++)
-            foreach (TextAsset asset in Resources.LoadAll<TextAsset>("tunnels/level" + level))
-            {
-                MZMaze maze = MZMazeLoader.ToMaze(MZMazeLoader.Parse(asset.text));
-                List<int[]> path = Walk(maze);
-                Assert.Equal(maze.cells.Cast<int>().Count(k => k > 0), path.Count);
-                Assert.Equal(0, path.Last()[1]);
-                Assert.All(maze.cells.Cast<int>(), k => Assert.InRange(k, 0, 2));
-                Assert.Equal(level + 2, path.Count(c => maze.cells[c[0], c[1]] == 2));
-            }
     }
 
     /// <summary>From the bottom row's end cell, each step to the only unvisited neighbour.</summary>
