@@ -265,9 +265,12 @@ public class PeartreeGameController : MonoBehaviour {
 	}
 
 	public void AddScore(int _type){
+		// A theft keeps the scared face that steal set, with no positive sound.
+		if(_type != -1){
 		GetComponent<AudioSource>().PlayOneShot(positiveSFX[Random.Range(0,positiveSFX.Length)]);
 		if(onChangeFace!=null){
 			onChangeFace(1);
+		}
 		}
 		// Type -1 is a theft, 1 a gift, 2 a pear, matching the ItemType values cast by
 		// PeartreeItem.

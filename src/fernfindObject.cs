@@ -10,6 +10,7 @@ public class fernfindObject : MonoBehaviour {
 
 	Vector3 startScale;
 	Vector3 startPosition;
+	Vector3 homePosition;
 	Vector3 stopScale = new Vector3(0.8f,0.8f,0.8f);
 	SpriteRenderer spriteRender;
 	public int level;
@@ -18,6 +19,7 @@ public class fernfindObject : MonoBehaviour {
 	void Awake(){
 		spriteRender = gameObject.GetComponent<SpriteRenderer>();
 		startScale = transform.localScale;
+		homePosition = transform.localPosition;
 	}
 
 	public void activate(float _wait){
@@ -53,7 +55,7 @@ public class fernfindObject : MonoBehaviour {
 
 	void reset(){
 		transform.localScale = startScale;
-		transform.localPosition = startPosition;
+		transform.localPosition = homePosition;
 		spriteRender.sprite = null;
 	}
 

@@ -92,6 +92,10 @@ public class FernfindTests
         Assert.NotEqual(point.name, TargetPoint(c));
         Assert.Equal(c.objects[1].name + "_chalk", Game.Get<SpriteRenderer>("Board").sprite.name);
         Assert.Equal("1/3", Game.Get<UILabel>("ScoreLabel").text);
+        // Once the pop-ups settle, each point is back at its place, a filled one 1/8 below it, every round.
+        Game.Wait(0.6f);
+        foreach (SpriteRenderer p in c.spawnPoints)
+            Assert.Equal(((p.name[5] - '0') % 2 == 0 ? -1 : -2.5f) - (p.sprite != null ? 0.125f : 0), p.transform.localPosition.y, 3);
     }
 
     [Fact]

@@ -109,6 +109,8 @@ public class PeartreeTests
         Assert.Equal("FacePipScared", Face());
         Catch(spider, () => game.score == 0);
         Assert.False(game.pears[0].activeSelf);
+        // The theft keeps the scared face.
+        Assert.Equal("FacePipScared", Face());
         Game.Wait(1.1f);
         Assert.Equal("FacePipNeutral", Face());
     }

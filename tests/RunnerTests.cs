@@ -131,6 +131,8 @@ public class RunnerTests
             Engine.Frame();
             float y = ball.transform.position.y;
             Assert.Equal(stretch.amount != 0 || previous != 0, modify.enabled);
+            // Falling 2 under 9.81 at timescale 2 takes about 0.32 s, so the ground is met by frame 12.
+            if (stretch.amount < 0 && !squashed) Assert.InRange(i, 8, 12);
             if (stretch.amount < 0) { squashed = true; Assert.Equal(ball.ground, y); }
             else if (squashed) highestAfter = Mathf.Max(highestAfter, y);
             previous = stretch.amount;
