@@ -94,16 +94,34 @@ public class MazeTests
         MZPlayer player = Started();
         Rigidbody body = player.GetComponent<Rigidbody>();
         AudioSource audio = player.GetComponent<AudioSource>();
+        // A sound on another object follows the body named in its field.
+        GameObject other = new GameObject("OtherSound");
+        MZChangeVolumeOnVelocity follow = other.AddComponent<MZChangeVolumeOnVelocity>();
+        follow.audioSource = other.AddComponent<AudioSource>();
+        follow.rigidBody = body;
+        follow.maximumVelocity = 8;
+        follow.maximumVolume = 1;
         Input.SetAxis("Horizontal", -1);
         Game.Wait(0.5f);
         Assert.True(body.velocity.x < -4 && player.transform.position.x < -1);
         float factor = body.velocity.magnitude / 8;
         Assert.Equal(0.1f + 0.9f * factor, audio.volume, 2);
         Assert.Equal(0.8f + 0.7f * factor, audio.pitch, 2);
+        Assert.Equal(factor, follow.audioSource.volume, 2);
         Assert.Null(Host.Find("Dust(Clone)"));
         Input.SetAxis("Horizontal", 1);
         Game.Wait(0.1f);
         Assert.NotNull(Host.Find("Dust(Clone)"));
+
+        // Held on both axes, neither speed passes maxSpeed (10), though force and drag would give 14.
+        Input.SetAxis("Horizontal", -1);
+        Input.SetAxis("Vertical", 1);
+        Game.Wait(4);
+        Assert.True(body.velocity.x >= -10 && body.velocity.z <= 10 && body.velocity.z > 9, body.velocity.ToString("R"));
+        // With no control for this platform the keys add no force.
+        player.GetComponent<MZPlayerMovementMotor>().controls[0].targets[0] = MZPlayerMovementMotor.Controls.BuildTargets.Other;
+        Game.Wait(0.1f);
+        Assert.True(body.velocity.x > -10 && body.velocity.x < -9, body.velocity.ToString("R"));
     }
 
     [Fact]
@@ -221,6 +239,15 @@ public class MazeTests
         pickups.setRatingData.setEvenlyData.save = false;
         pickups.Serialize(out outDict);
         Assert.False(D(D(outDict["setRatingData"])["setEvenlyData"]).ContainsKey("maximumRating"));
+
+        // A child position with more than one decimal comes back whole.
+        MZSaveTileChildPosition flower = Game.Find("Tile_6_0").GetComponentsInChildren<MZSaveTileChildPosition>().Single();
+        Vector3 at = new Vector3(0.37f, 0.125f, -0.2f);
+        flower.transform.localPosition = at;
+        Dictionary<string, object> data = flower.Serialize();
+        flower.transform.localPosition = Vector3.zero;
+        flower.Parse(data);
+        Assert.Equal(at, flower.transform.localPosition);
     }
 
     [Fact]
@@ -228,6 +255,7 @@ public class MazeTests
     {
         Started();
         MZScoreManager score = MZScoreManager.instance;
+        Game.Get<MZSaveLevelData>("LevelData").levelRating.saveType = MZSaveLevelData.ScoreSaveData.ScoreSaveType.SaveOnUpdated;
         // Thresholds 10, 20, 30, 40 give ratings 1 to 4.
         foreach (int[] step in new[] { new[] { 25, 2 }, new[] { -16, -1 }, new[] { 41, 4 }, new[] { -35, 1 } })
         {
@@ -241,6 +269,8 @@ public class MazeTests
             Assert.Equal(step[2], score.currentRating);
             score.IncreaseScore(0);
         }
+        // Saved on each rise, a ranked one too: the 3 set above, not the 4 the thresholds reached.
+        Assert.Equal(3, PlayerPrefs.GetInt("maze_rating", 99));
         score.SetRating(4, 1);
         score.IncreaseScore(30);
         Assert.Equal(4, score.currentRating);
@@ -278,7 +308,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void EveryNSecondsKeepsTheRemainder()
+    public void EveryNSecondsKeepsTheRemainderAndEveryNFramesTakesAllItsFrames()
     {
         Started();
         MZTimeController.Timer timer = Clock();
@@ -288,6 +318,14 @@ public class MazeTests
         Game.Wait(1);
         // Frames of 1/30 s: a 0.05 s tick every frame and a half, 20 a second, not 15.
         Assert.InRange(left - timer.timeLeftInSeconds, 0.949f, 1.001f);
+
+        timer.update.type = MZTimeController.Timer.UpdateType.EveryNFrames;
+        timer.update.intervalFrames = 3;
+        timer.update.elapsedTime = 0;
+        left = timer.timeLeftInSeconds;
+        Game.Wait(1);
+        // A tick every fourth frame takes off four frames: 7 ticks in 30 frames, 28 frames' time.
+        Assert.Equal(28 / 30f, left - timer.timeLeftInSeconds, 3);
     }
 
     [Fact]

@@ -40,8 +40,8 @@ namespace Garralia.MazeGame.Game
 
 		void Start ()
 		{
-			_rigidbody = GetComponent<Rigidbody>();
-			_collider = _rigidbody.GetComponent<Collider>();
+			_rigidbody = rigidBody;
+			_collider = _rigidbody ? _rigidbody.GetComponent<Collider>() : null;
 
 			// The ranges are fixed at Start, so later changes to the limits have no effect.
 			_volDiff = maximumVolume - minimumVolume;
@@ -68,7 +68,7 @@ namespace Garralia.MazeGame.Game
 			var velFactor = Mathf.Clamp((currentMagnitude - minimumVelocity) / _velDiff, 0f, 1f);
 
 			if (rigidBody.isKinematic) { velFactor = 0; }
-			if (!GetComponent<Collider>().enabled) { velFactor = 0; }
+			if (!_collider.enabled) { velFactor = 0; }
 
 			if (adjustVolume) { audioSource.volume = minimumVolume + _volDiff * velFactor; }
 			if (adjustPitch) { audioSource.pitch = minimumPitch + _pitchDiff * velFactor; }

@@ -28,12 +28,12 @@ namespace Garralia.MazeGame.Game
         {
             // The collider is looked up lazily on the rigidbody's object, since Reset only fills
             // in the rigidbody.
-            if(_collider == false)
+            if(_collider == false && rigidBody)
             {
                 _collider = rigidBody.GetComponent<Collider>();
             }
 
-            if(rigidBody == false || rigidBody.isKinematic == true || _collider.enabled == false)
+            if(rigidBody == false || rigidBody.isKinematic == true || (_collider && _collider.enabled == false))
             {
                 return;
             }

@@ -138,8 +138,8 @@ namespace Garralia.MazeGame.Game
 
         protected void SaveRating()
         {
-            // Percentage of matching pickups collected, e.g. 3 of 12 gives 25.
-            float progress = (float)totalPickedUp / (float)totalPickups * 100f;
+            // Percentage of matching pickups collected, e.g. 3 of 12 gives 25; none to collect gives 0.
+            float progress = totalPickups > 0 ? (float)totalPickedUp / (float)totalPickups * 100f : 0f;
             switch (setRatingData.type)
             {
                 case SetRatingData.Type.SetEvenly:

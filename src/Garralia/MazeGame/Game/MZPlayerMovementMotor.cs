@@ -125,11 +125,11 @@ namespace Garralia.MazeGame.Game {
 					}
 				}
 				
-				_rigidbody.AddForce(move / controlCount * movement.acceleration);
+				_rigidbody.AddForce(move / Mathf.Max(controlCount, 1) * movement.acceleration);
 			}
 		
 			Vector3 vel = _rigidbody.velocity;
-			if (GetComponent<Rigidbody>().isKinematic)
+			if (!GetComponent<Rigidbody>().isKinematic)
 			{
 				if (vel.x > movement.maxSpeed)
 				{
@@ -141,11 +141,11 @@ namespace Garralia.MazeGame.Game {
 				}
 				if (vel.z > movement.maxSpeed)
 				{
-					GetComponent<Rigidbody>().velocity = new Vector3(vel.x, 0, movement.maxSpeed);
+					GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, 0, movement.maxSpeed);
 				}
                 else if (vel.z < -movement.maxSpeed)
 				{
-					GetComponent<Rigidbody>().velocity = new Vector3(vel.x, 0, -movement.maxSpeed);
+					GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, 0, -movement.maxSpeed);
 				}
 			}
 			vel = GetComponent<Rigidbody>().velocity;

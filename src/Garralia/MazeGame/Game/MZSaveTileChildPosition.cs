@@ -18,8 +18,9 @@ namespace Garralia.MazeGame.Game
         public override Dictionary<string, object> Serialize()
         {
             Dictionary<string, object> dict = base.Serialize();
-            // Stored as Vector3.ToString text and read back with MZUtils.ParseVector3.
-            dict.Add("pos", transform.localPosition.ToString());
+            // Stored as Vector3.ToString text with round-trip figures and read back with
+            // MZUtils.ParseVector3.
+            dict.Add("pos", transform.localPosition.ToString("R"));
             return dict;
         }
 

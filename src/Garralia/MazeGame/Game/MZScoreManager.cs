@@ -146,8 +146,22 @@ namespace Garralia.MazeGame.Game
             // rating 2, rank 1, SetRating(1, 1) is ignored but SetRating(1, 0) applies.
             if (currentRating < rating || currentRatingRank > rank)
             {
+                int oldRating = currentRating;
                 currentRatingRank = rank;
                 UpdateRating(rating);
+                // As in CheckRating, the Increased and Decreased handlers come after RatingUpdated.
+                if (rating > oldRating)
+                {
+                    scoreRating.scoreSignalSenders.ratingIncreased.SendSignals(this);
+                    if (RatingIncreased != null)
+                        RatingIncreased(currentRating);
+                }
+                else if (rating < oldRating)
+                {
+                    scoreRating.scoreSignalSenders.ratingDecreased.SendSignals(this);
+                    if (RatingDecreased != null)
+                        RatingDecreased(currentRating);
+                }
             }
         }
 

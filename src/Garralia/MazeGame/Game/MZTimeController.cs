@@ -241,12 +241,14 @@ namespace Garralia.MazeGame.Game
                         break;
                     case Timer.UpdateType.EveryNFrames:
                         // A tick comes every intervalFrames + 1 frames, e.g. every 4th frame for
-                        // 3, and subtracts only this frame's deltaTime.
+                        // 3, and subtracts the time of all the frames since the last tick.
+                        timer.update.elapsedTime += Time.deltaTime;
                         if (timer.update.currentFrame >= timer.update.intervalFrames)
                         {
-                            DecreaseTime(Time.deltaTime);
+                            DecreaseTime(timer.update.elapsedTime);
                             FireTimerUpdate();
                             timer.update.currentFrame = 0;
+                            timer.update.elapsedTime = 0f;
                         }
                         else
                         {
