@@ -22,12 +22,12 @@ public class AlphaMaskRayCast : MonoBehaviour, ICanvasRaycastFilter
         // CorrectieY 25. This is computed once, so later resizing is ignored.
         if (_sprite.texture.width > _sprite.texture.height)
         {
-            Percentage = (float)_sprite.texture.width / (float)rectTransform.rect.width;
+            Percentage = (float)_sprite.texture.width / rectTransform.rect.width;
             CorrectieY = Mathf.RoundToInt((rectTransform.rect.height - _sprite.texture.height / Percentage) / 2);
         }
         else
         {
-            Percentage = (float)_sprite.texture.height / (float)rectTransform.rect.height;
+            Percentage = (float)_sprite.texture.height / rectTransform.rect.height;
             CorrectieX = Mathf.RoundToInt((rectTransform.rect.width - _sprite.texture.width / Percentage) / 2);
         }
     }

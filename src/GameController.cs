@@ -140,19 +140,19 @@ public class GameController : MonoBehaviour {
 		// Eases the speed toward 4 by 0.02 per frame. It is clamped so it lands exactly on 4
 		// instead of overshooting back and forth.
 		if (rungameState == GameState.end) {
-			float t = 4;
-			if (gameSpeed > t) {
+			float targetSpeed = 4;
+			if (gameSpeed > targetSpeed) {
 				gameSpeed -= 0.02f;
-				if (gameSpeed < t) {
+				if (gameSpeed < targetSpeed) {
 					Debug.Log("gamespeed normalized");
-					gameSpeed = t;
+					gameSpeed = targetSpeed;
 				}
 			}
-			if (gameSpeed < t) {
+			if (gameSpeed < targetSpeed) {
 				gameSpeed += 0.02f;
-				if (gameSpeed > t) {
+				if (gameSpeed > targetSpeed) {
 					Debug.Log("gamespeed normalized");
-					gameSpeed = t;
+					gameSpeed = targetSpeed;
 				}
 			}
 			

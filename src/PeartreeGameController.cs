@@ -170,7 +170,7 @@ public class PeartreeGameController : MonoBehaviour {
 				// previous drop, e.g. player at 4 and prevX -2 gives 1.
 				_x = (playerTrans.localPosition.x + prevX)/2;
 			}
-			GameObject _gameObject = Instantiate(itemPrefab, new Vector3(_x, 5, 0), Quaternion.Euler(Vector3.zero)) as GameObject;
+			GameObject _gameObject = Instantiate(itemPrefab, new Vector3(_x, 5, 0), Quaternion.Euler(Vector3.zero));
 			prevX  = _x;
 			_gameObject.transform.parent  = transform;
 			_gameObject.GetComponent<PeartreeItem>().type = dropOrder[dropCount];
@@ -201,12 +201,12 @@ public class PeartreeGameController : MonoBehaviour {
 		winTaart.enabled = true;
 		// Ratio of score to the pear target, e.g. 5 of 12 pears gives 0.42 and the middle cake;
 		// below 0.01 no cake is shown.
-		float _level = score*1f/(levelData[level].pears*1f);
-		if(_level < 0.01f){
+		float _ratio = score*1f/(levelData[level].pears*1f);
+		if(_ratio < 0.01f){
 			winTaart.enabled = false;
-		}else if(_level < 0.33f){
+		}else if(_ratio < 0.33f){
 			winTaart.sprite = winTaartSprites[0];
-		}else if(_level < 0.66f){
+		}else if(_ratio < 0.66f){
 			winTaart.sprite = winTaartSprites[1];
 		}else{
 			winTaart.sprite = winTaartSprites[2];
@@ -272,26 +272,25 @@ public class PeartreeGameController : MonoBehaviour {
 			onChangeFace(1);
 		}
 		}
-		// Type -1 is a theft, 1 a gift, 2 a pear, matching the ItemType values cast by
-		// PeartreeItem.
+		// Type -1 is a theft; the others are the ItemType values cast by PeartreeItem.
 		if(_type == -1){
 			score--;
 			scoreText.text = score.ToString()+"/"+levelData[level].pears;
 		}
-			if(_type == 1){
+			if(_type == (int)PeartreeItem.ItemType.Gift){
 			// Each gift gives one more bonus pear than the previous gift: first 1, then 2, then 3.
 			cadeauReeks++;
 			score = score+cadeauReeks;
 			print("spawn "+cadeauReeks+" peertjes");
 				for(int i=0;i<cadeauReeks;i++){
-					GameObject _go = Instantiate(extraPear, new Vector3(playerTrans.localPosition.x+Random.Range(-1f,1f),playerTrans.localPosition.y+Random.Range(-0.5f,0.5f),playerTrans.localPosition.z), Quaternion.identity) as GameObject;
+					GameObject _go = Instantiate(extraPear, new Vector3(playerTrans.localPosition.x+Random.Range(-1f,1f),playerTrans.localPosition.y+Random.Range(-0.5f,0.5f),playerTrans.localPosition.z), Quaternion.identity);
 					// Staggers the bonus pears 0.2 seconds apart, starting at 0.3.
 					_go.GetComponent<pearTreeExtraPear>().order = i*0.2f+0.3f;
 					_go.GetComponent<pearTreeExtraPear>().ps = this;
 				}
 			scoreText.text = score.ToString()+"/"+levelData[level].pears;
 			}
-			if(_type == 2){
+			if(_type == (int)PeartreeItem.ItemType.Pear){
 			score++;
 				
 			scoreText.text = score.ToString()+"/"+levelData[level].pears;

@@ -44,9 +44,9 @@ public class PeartreeMove : MonoBehaviour {
 				}
 			}
 		}else if(target == Vector3.zero){
-			float _guW = Camera.main.WorldToScreenPoint(transform.position + Vector3.right * Input.acceleration.x * 20 * Time.deltaTime).x;
+			float _screenX = Camera.main.WorldToScreenPoint(transform.position + Vector3.right * Input.acceleration.x * 20 * Time.deltaTime).x;
 			// Stops if the next step would put the walker off screen.
-			if(_guW < 0 || _guW > Screen.width){
+			if(_screenX < 0 || _screenX > Screen.width){
 				speed = 0;
 			}else if(Input.acceleration.x < 0.5 && Input.acceleration.x > -0.5){
 				if(Input.acceleration.x < 0.05 && Input.acceleration.x > -0.05){

@@ -9,7 +9,7 @@ public class SelectFromList : MonoBehaviour {
 	float xDistance;
 	bool drag;
 	GestureRotateScaleDrag lastPlacedScript;
-	Sprite spriteName;
+	Sprite sprite;
 	Camera camera;
 	public Transform parent;
 	float pressTime;
@@ -20,7 +20,7 @@ public class SelectFromList : MonoBehaviour {
 		camera =  GameObject.FindGameObjectWithTag("uicamera").GetComponent<Camera>();
 	}
 	void Start(){
-		spriteName = (Sprite) gameObject.GetComponent<SpriteRenderer>().sprite;
+		sprite = gameObject.GetComponent<SpriteRenderer>().sprite;
 	}
 	void Update () {
 		// Dragging left past breakDistance in world units spawns an item, and spawn clears drag,
@@ -39,7 +39,7 @@ public class SelectFromList : MonoBehaviour {
 		GameObject newSpawned = Instantiate(itemPrefab);
 		newSpawned.transform.parent = parent;
 		newSpawned.transform.localScale = Vector3.one *100;
-		newSpawned.GetComponent<SpriteRenderer>().sprite = spriteName;
+		newSpawned.GetComponent<SpriteRenderer>().sprite = sprite;
 		// Each spawn takes the next shared sorting order, so newer items draw on top.
 		newSpawned.GetComponent<SpriteRenderer>().sortingOrder = MirrorDepthSorting.CurrentDepth;
 		MirrorDepthSorting.CurrentDepth++;

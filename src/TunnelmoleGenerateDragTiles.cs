@@ -26,7 +26,7 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
     public List<Vector3> WayPoints = new List<Vector3>();
     public GameObject[] spawnedTiles = new GameObject[4];
     int WalkerCount = 0;
-    float randomTime;
+    float stepTime;
     private int maxSpawnTiles = 4;
     public int[] maxSpawnTilesLevels;
 
@@ -194,8 +194,8 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
         {
             if (spawnedTiles[i] != null )
             {
-                var TM = spawnedTiles[i].GetComponent<TunnelmoleDragTile>();
-                if(!TM.correct)
+                var dragTile = spawnedTiles[i].GetComponent<TunnelmoleDragTile>();
+                if(!dragTile.correct)
                 { 
                 print("DESTROY");
                     Destroy(spawnedTiles[i]);
@@ -248,29 +248,29 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
         }
         // Direction checks run in a fixed order of up, right, down, left, and the opposite of the
         // last step is skipped so the trace never goes back.
-        bool rechts = true;
+        bool deadEnd = true;
         if (FindWaypoint(walker.transform.position + Vector3.up, 0.1f) && prev  != "north")
         {
             prev = "south";
-            rechts = false;
+            deadEnd = false;
         }
         else if (FindWaypoint(walker.transform.position + Vector3.right, 0.1f) && prev  != "east")
         {
             prev = "west";
-            rechts = false;
+            deadEnd = false;
         }
         else if (FindWaypoint(walker.transform.position + Vector3.down, 0.1f) && prev  != "south")
         {
             prev = "north";
-            rechts = false;
+            deadEnd = false;
         }
         else if (FindWaypoint(walker.transform.position + Vector3.left, 0.1f) && prev  != "west")
         {
             prev = "east";
-            rechts = false;
+            deadEnd = false;
         }
 
-        if (!rechts)
+        if (!deadEnd)
         {
             walker.transform.localPosition = nextpoint;
             fillDragTile();
@@ -297,14 +297,14 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
 
     void onFinished()
     {
-        randomTime = .2f;
+        stepTime = .2f;
         moleHole.playWithKey("out", false, false, 0.6f);
         tulpjes.playWithKey("swing", true);
 
         GetComponent<AudioSource>().clip = tulpjesSongs[Random.Range(0, tulpjesSongs.Length)];
         GetComponent<AudioSource>().Play();
         audioController = GameObject.FindWithTag("audioController").GetComponent<AudioSource>();
-        audioController.GetComponent<AudioSource>().Stop();
+        audioController.Stop();
         iTween.MoveTo(gameObject, iTween.Hash("y", transform.localPosition.y - 3.2f, "easeType", iTween.EaseType.easeInOutQuad, "time", 2f, "islocal", true, "delay", 1f));
         Invoke("checkAudioEnding", 0.5f);
     }
@@ -325,10 +325,10 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
     { 
         if (WalkerCount != WayPoints.Count)
         {
-        // Each step takes randomTime, so the next step is scheduled after exactly that long.
-        iTween.MoveTo(walker, iTween.Hash("position", WayPoints[WalkerCount], "easeType", iTween.EaseType.linear, "time", randomTime));
+        // Each step takes stepTime, so the next step is scheduled after exactly that long.
+        iTween.MoveTo(walker, iTween.Hash("position", WayPoints[WalkerCount], "easeType", iTween.EaseType.linear, "time", stepTime));
         WalkerCount++;
-        Invoke("WalkerSteps", randomTime);
+        Invoke("WalkerSteps", stepTime);
         }
         else
         {
@@ -338,7 +338,7 @@ public class TunnelmoleGenerateDragTiles : MonoBehaviour
     public delegate void endGameDelegate();
     void playEndAnimation()
     {
-        audioController.GetComponent<AudioSource>().Play();
+        audioController.Play();
         if (onEndGame != null)
             onEndGame();
         Destroy(walker);

@@ -34,7 +34,7 @@ public class TunnelmoleWalk : MonoBehaviour {
     /// </summary>
     void startwalking()
     {
-        bool rechts = true;
+        bool deadEnd = true;
         float rot = 0;
         dirtParticle.emissionRate = 5;
         if(!GetComponent<AudioSource>().isPlaying)
@@ -46,21 +46,21 @@ public class TunnelmoleWalk : MonoBehaviour {
             transform.localScale = new Vector3(.7f, .7f, .7f);
             rot = 0;
             prev = "south";
-            rechts = false;
+            deadEnd = false;
         }
         else if (FindWaypoint(transform.position + Vector3.right, .1f) && prev != "east")
         {
             transform.localScale = new Vector3(.7f, .7f, .7f);
             rot = 90;
             prev = "west";
-            rechts = false;
+            deadEnd = false;
         }
         else if (FindWaypoint(transform.position + Vector3.down, .1f) && prev != "south")
         {
             transform.localScale = new Vector3(.7f, .7f, .7f);
             rot = 180;
             prev = "north";
-            rechts = false;
+            deadEnd = false;
         }
         else if(FindWaypoint(transform.position + Vector3.left, .1f) && prev != "west")
         {
@@ -68,9 +68,9 @@ public class TunnelmoleWalk : MonoBehaviour {
             transform.localScale = new Vector3(-.7f, .7f, .7f);
             rot = -90;
             prev = "east";
-            rechts = false;
+            deadEnd = false;
         }
-        if(!rechts)
+        if(!deadEnd)
         {
             iTween.RotateTo(this.gameObject, iTween.Hash("y", rot, "easeType", iTween.EaseType.linear, "time", .3f, "islocal", true));
             iTween.MoveTo(this.gameObject, iTween.Hash("position", nextpoint, "easeType", iTween.EaseType.linear, "time", 1f, "oncomplete", "startwalking", "islocal", true));

@@ -132,8 +132,8 @@ public class fernfindGameController : MonoBehaviour {
 		chalk.SetActive(false);
 	}
 
-	void objectClicked(Sprite _spritenaam){
-				if(_spritenaam == objects[round]){
+	void objectClicked(Sprite _sprite){
+				if(_sprite == objects[round]){
 					print ("GOEDZO");
 					Woezel.playWithKey("woef", false, false, Random.Range(0f, 0.2f), false);
 					Pip.playWithKey("woef", false, false, Random.Range(0f, 0.2f), false);
@@ -183,7 +183,7 @@ public class fernfindGameController : MonoBehaviour {
 	}
 
 	void spawnParticle(int particleSelectPosition){
-		GameObject temp = Instantiate (winParticle,spawnPoints[particleSelectPosition].gameObject.transform.position,Quaternion.Euler(new Vector3(0,180,0))) as GameObject;
+		GameObject temp = Instantiate (winParticle,spawnPoints[particleSelectPosition].gameObject.transform.position,Quaternion.Euler(new Vector3(0,180,0)));
 		temp.GetComponent<ParticleSystem>().startSize = 0.2f;
 		temp.transform.localScale = new Vector3(0.1f,0.1f,0.1f);
 	}

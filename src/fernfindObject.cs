@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class fernfindObject : MonoBehaviour {
-	public delegate void clickObject(Sprite _spritenaam);
+	public delegate void clickObject(Sprite _sprite);
 	/// <summary>
 	/// Static, so one subscription hears taps from every object.
 	/// </summary>

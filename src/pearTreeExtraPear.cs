@@ -43,8 +43,8 @@ public class pearTreeExtraPear : MonoBehaviour {
     }
     void OnCollisionEnter(Collision collision){
         if(collision.gameObject.tag == "player"){
-            // Catching an extra pear is worth 2 points.
-            ps.AddScore (2);
+            // An extra pear counts as a caught pear.
+            ps.AddScore ((int)PeartreeItem.ItemType.Pear);
             gameObject.SetActive(false);
             destroy();
         }
