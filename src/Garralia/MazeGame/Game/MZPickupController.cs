@@ -139,12 +139,12 @@ namespace Garralia.MazeGame.Game
         protected void SaveRating()
         {
             // Percentage of matching pickups collected, e.g. 3 of 12 gives 25; none to collect gives 0.
-            float progress = totalPickups > 0 ? (float)totalPickedUp / (float)totalPickups * 100f : 0f;
+            float progress = totalPickups > 0 ? (float)totalPickedUp / totalPickups * 100f : 0f;
             switch (setRatingData.type)
             {
                 case SetRatingData.Type.SetEvenly:
-                    float minRating = (float)setRatingData.setEvenlyData.minimumRating;
-                    float maxRating = (float)setRatingData.setEvenlyData.maximumRating;
+                    float minRating = setRatingData.setEvenlyData.minimumRating;
+                    float maxRating = setRatingData.setEvenlyData.maximumRating;
                     // Example: minimum 0, maximum 3 and progress 50 give 1.5, so 2 when rounding
                     // up and 1 otherwise.
                     int applyRating = Mathf.CeilToInt(minRating + (maxRating - minRating) * progress / 100f);

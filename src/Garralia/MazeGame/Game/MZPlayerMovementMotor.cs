@@ -65,29 +65,29 @@ namespace Garralia.MazeGame.Game {
 				for (int i = 0; i < controls.Length; i++)
 				{
 					Controls ctrl = controls[i];
-					bool matchesAll = false;
+					bool matchesTarget = false;
 					if (ctrl.targets.Contains(Controls.BuildTargets.All))
 					{
-						matchesAll = true;
+						matchesTarget = true;
 					}
 					#if UNITY_ANDROID
-					if (!matchesAll && ctrl.targets.Contains(Controls.BuildTargets.Android))
+					if (!matchesTarget && ctrl.targets.Contains(Controls.BuildTargets.Android))
 					{
-						matchesAll = true;
+						matchesTarget = true;
 					}
 					#endif
 					#if UNITY_IPHONE
-					if (!matchesAll && ctrl.targets.Contains(Controls.BuildTargets.iOS))
+					if (!matchesTarget && ctrl.targets.Contains(Controls.BuildTargets.iOS))
 					{
-						matchesAll = true;
+						matchesTarget = true;
 					}
 					#endif
 					#if UNITY_WINDOWSPHONE
 
 						#if UNITY_WP_8_1
-						if (!matchesAll && ctrl.targets.Contains(Controls.BuildTargets.WindowsPhone8))
+						if (!matchesTarget && ctrl.targets.Contains(Controls.BuildTargets.WindowsPhone8))
 						{
-							matchesAll = true;
+							matchesTarget = true;
 						}
 						#endif
 
@@ -96,16 +96,16 @@ namespace Garralia.MazeGame.Game {
 					#if UNITY_WINRT 
 
 						#if UNITY_WSA_8_1
-						if (!matchesAll && ctrl.targets.Contains(Controls.BuildTargets.WindowsRT))
+						if (!matchesTarget && ctrl.targets.Contains(Controls.BuildTargets.WindowsRT))
 						{
-							matchesAll = true;
+							matchesTarget = true;
 						}
 						#endif
 
 					#endif
 
 
-					if (matchesAll)
+					if (matchesTarget)
 					{
 						switch (ctrl.type)
 						{
@@ -148,7 +148,6 @@ namespace Garralia.MazeGame.Game {
 					GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, 0, -movement.maxSpeed);
 				}
 			}
-			vel = GetComponent<Rigidbody>().velocity;
 		}
 		
 		Vector3 HandleJoystickInput()

@@ -288,11 +288,11 @@ namespace Garralia.MazeGame.Game
 
             for (int i = 0; i < signalSenders.onTimePercentages.Length; ++i)
             {
-                Garralia.MazeGame.Game.MZTimeController.SignalSenders.OnTimePercentage onTimePercentagesSignalSender = signalSenders.onTimePercentages[i];
-                if (!onTimePercentagesSignalSender.fired && currentPercentage <= onTimePercentagesSignalSender.percentage)
+                SignalSenders.OnTimePercentage onTimePercentage = signalSenders.onTimePercentages[i];
+                if (!onTimePercentage.fired && currentPercentage <= onTimePercentage.percentage)
                 {
-                    onTimePercentagesSignalSender.fired = true;
-                    onTimePercentagesSignalSender.signalSender.SendSignals(this);
+                    onTimePercentage.fired = true;
+                    onTimePercentage.signalSender.SendSignals(this);
                 }
             }
         }
@@ -318,8 +318,8 @@ namespace Garralia.MazeGame.Game
                         switch (score.setRatingData.type)
                         {
                             case Score.SetRatingData.Type.SetEvenly:
-                                float minRating = (float)score.setRatingData.setEvenlyData.minimumRating;
-                                float maxRating = (float)score.setRatingData.setEvenlyData.maximumRating;
+                                float minRating = score.setRatingData.setEvenlyData.minimumRating;
+                                float maxRating = score.setRatingData.setEvenlyData.maximumRating;
                                 int applyRating = Mathf.CeilToInt(minRating + (maxRating - minRating) * progress / 100f);
                                 if (!score.setRatingData.setEvenlyData.roundUp)
                                     applyRating = Mathf.FloorToInt(minRating + (maxRating - minRating) * progress / 100f);

@@ -57,8 +57,8 @@ namespace Garralia.MazeGame.Game.Utils
 		/// </summary>
 		Vector2[] ShiftUVs(Vector2[] original, int index, int gridCountX, int gridCountY)
 		{
-			float x = (int)(index % gridCountX);
-			float y = gridCountY - (int)(index / gridCountX) - 1;
+			float x = index % gridCountX;
+			float y = gridCountY - index / gridCountX - 1;
 			
 			float mod_x = 1.0f / gridCountX;
 			float mod_y = 1.0f / gridCountY;

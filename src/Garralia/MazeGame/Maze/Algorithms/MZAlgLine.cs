@@ -94,11 +94,11 @@ namespace Garralia.MazeGame.Maze.Algorithms
                 return;
             }
 
-            int letsgo = UnityEngine.Random.Range(0, directions.Count);
+            int directionIndex = UnityEngine.Random.Range(0, directions.Count);
             int nx = x;
             int ny = y;
            
-            switch (directions[letsgo])//chose it
+            switch (directions[directionIndex])//chose it
             {
                 case 4://down
                     ny = ny + 1;
@@ -115,7 +115,7 @@ namespace Garralia.MazeGame.Maze.Algorithms
             }
             // The direction code is passed so the move is not rejected for touching the cell it
             // just came from.
-            if (checkbounds(nx, ny, directions[letsgo]))
+            if (checkbounds(nx, ny, directions[directionIndex]))
             {
                 done = true;
                 linelength--;
@@ -128,7 +128,7 @@ namespace Garralia.MazeGame.Maze.Algorithms
             {
                 // A rejected direction is dropped and the same cell is tried again, so each cell
                 // makes at most four attempts before giving up.
-                directions.RemoveAt(letsgo);
+                directions.RemoveAt(directionIndex);
                 buildpath(x, y);//go back up try again 
             }
 
